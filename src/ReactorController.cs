@@ -4,9 +4,9 @@ using UnityEngine;
 /// Not a MonoBehaviour, so Unity never calls Update; callers pass dt.
 /// </summary>
 public class
-Controller
+ReactorController
 {
-	public Controller
+	public ReactorController
 
 	( )
 	{ }
@@ -31,4 +31,4 @@ Controller
 	Update
 	( float dt )
 	{ }
-} // Controller
+} // ReactorController

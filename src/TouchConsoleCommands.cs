@@ -1,5 +1,7 @@
 using Opencoding.CommandHandlerSystem;
 using Reactor5.Library.Inventory;
+using GDChallenges = Tellebex.Library.GameData.Table<GDChallenge>;
+using GDPets = Tellebex.Library.GameData.Table<GDPetData>;
 
 public class TouchConsoleCommands
 {
