@@ -290,10 +290,10 @@ public class User : ReactorController {
 
                 if (response.ScriptData != null)
                 {
-                    float? time = response.ScriptData.GetFloat("time");
+                    long? time = response.ScriptData.GetLong("time");
                     if (time != null)
                     {
-                        serverTime = Mathf.RoundToInt( time.Value );
+                        serverTime = (int)time.Value;
                         // The timestamp is only set when the server sends a time, so GetTime stays
                         // on the device clock until then.
                         serverSyncTimeStamp = Time.realtimeSinceStartup;
