@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks data rows that a GDItem can link to.
+/// </summary>
+public interface ItemInterface
+{
+}
