@@ -17,7 +17,7 @@ public class IAP : ReactorController, IStoreListener
         ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
         foreach (GDIAPProduct product in products)
         {
-            builder.AddProduct(product.vendorID, ProductType.Consumable, (decimal)product.cost);
+            builder.AddProduct(product.vendorID, ProductType.Consumable);
         }
         UnityPurchasing.Initialize(this, builder);
     }
@@ -33,7 +33,7 @@ public class IAP : ReactorController, IStoreListener
     public string GetLocalizedPrice(string vendorID, string fallback)
     {
         Product product = Find(vendorID);
-        return product != null ? product.metadata.localizedPriceString : fallback;
+        return product != null && !string.IsNullOrEmpty(product.metadata.localizedPriceString) ? product.metadata.localizedPriceString : fallback;
     }
 
     public void BuyProductID(string vendorID, Action<bool> onComplete)

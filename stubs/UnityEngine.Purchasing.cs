@@ -1,8 +1,7 @@
-// Billing stand-in for Unity IAP (UnityEngine.Purchasing): a store in memory that sells the products
-// registered with it at the price given there. Every purchase answers unpaid (PaymentDeclined)
-// unless a test sets StandardPurchasingModule.AnswerPaid.
+// Billing stand-in for Unity IAP (UnityEngine.Purchasing): a store in memory that knows the products
+// registered with it but no store prices (the localized price is empty). Every purchase answers unpaid
+// (PaymentDeclined) unless a test sets StandardPurchasingModule.AnswerPaid.
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace UnityEngine.Purchasing
 {
@@ -21,7 +20,7 @@ namespace UnityEngine.Purchasing
     {
         public decimal localizedPrice;
         public string isoCurrencyCode = "USD";
-        public string localizedPriceString;
+        public string localizedPriceString = string.Empty;
     }
 
     public class Product
@@ -80,13 +79,10 @@ namespace UnityEngine.Purchasing
             return new ConfigurationBuilder();
         }
 
-        /// <summary>The stand-in store takes the price here, where a real store holds it in its console.</summary>
-        public ConfigurationBuilder AddProduct(string id, ProductType type, decimal price)
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
             Product product = new Product();
             product.definition.id = id;
-            product.metadata.localizedPrice = price;
-            product.metadata.localizedPriceString = price.ToString("C", CultureInfo.GetCultureInfo("en-US"));
             m_products.m_byId[id] = product;
             return this;
         }

@@ -245,7 +245,7 @@ public class MenuTests
         Open("MainMenu", "ShowIAPs");
         Assert.Equal(3, Active<IAPStoreItem>().Length);
         IAPStoreItem first = TestHost.Find<IAPStoreItem>(0), third = TestHost.Find<IAPStoreItem>(2);
-        Assert.Equal("$0.99", first.m_Cost.text);
+        Assert.Equal("$0.99USD", first.m_Cost.text);
         Assert.Equal("1,000", first.m_Quantity.text);
         Assert.False(first.m_bonusTab.activeSelf);
         Assert.Equal("+50%", third.m_bonusValue.text);
@@ -282,12 +282,12 @@ public class MenuTests
     }
 
     [Fact]
-    public void PriceFallsBackBeforeTheStoreKnowsTheProduct()
+    public void PriceFallsBackWhenTheStoreHasNone()
     {
         IAP iap = new IAP();
         Assert.Equal("$0.99USD", iap.GetLocalizedPrice("coins.001", "$0.99USD"));
         iap.SetupProducts(new List<GDIAPProduct> { new GDIAPProduct { vendorID = "coins.001", cost = 0.99f } });
-        Assert.Equal("$0.99", iap.GetLocalizedPrice("coins.001", "$0.99USD"));
+        Assert.Equal("$0.99USD", iap.GetLocalizedPrice("coins.001", "$0.99USD"));
         Assert.Equal("fallback", iap.GetLocalizedPrice("unknown", "fallback"));
         bool? answer = null;
         iap.BuyProductID("unknown", success => answer = success);
