@@ -63,6 +63,7 @@ public class StackBlock : MonoBehaviour, IPoolObject
     public void Reset()
     {
         wasTouched = false;
+        SpawnRotation = Mathf.Abs(SpawnRotation);
         gameObject.SetActive(false);
         this.StackBlockVisual.OnSpawn();
     }   

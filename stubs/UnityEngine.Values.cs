@@ -148,6 +148,7 @@ namespace UnityEngine
         public static float Clamp01(float value) => Clamp(value, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static int Max(int a, int b) => Math.Max(a, b);
+        public static float Abs(float f) => Math.Abs(f);
         public static float Asin(float f) => (float)Math.Asin(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
