@@ -76,18 +76,14 @@ public class GameController : MonoBehaviour
 
     public void StartGame(bool easy = false)
     {
-        StartRound(null, easy);
-    }
-
-    public void StartChallenge(GDChallenge challenge, bool easy = false)
-    {
-        StartRound(challenge, easy);
+        StartChallenge(null, easy);
     }
 
     /// <summary>
-    /// A challenge plays from its starting sequence, its blocks' time scaled by its speed.
+    /// A challenge plays from its starting sequence, its blocks' time scaled by its speed; without
+    /// one this is a classic round.
     /// </summary>
-    void StartRound(GDChallenge challenge, bool easy)
+    public void StartChallenge(GDChallenge challenge, bool easy = false)
     {
         m_session = new GameSessionData();
         m_session.m_currentChallenge = challenge;
@@ -291,7 +287,7 @@ public class GameController : MonoBehaviour
             StackBlock.StackBlockPool.Return(m_blocks[i]);
             m_blocks.RemoveAt(i);
         }
-        m_character.Reset(new Vector3(0, m_blocks.Count * k_blockHeight + 0.25f, 0), pet);
+        m_character.Reset(m_character.DefaultSpawnPosition + new Vector3(0, m_blocks.Count * k_blockHeight, 0), pet);
         m_AudioManager.Play(AudioManager.AudioTrigger.Respawn);
 
         gameActive = true;

@@ -86,7 +86,7 @@ namespace Reactor5.Library.Inventory
         /// </summary>
         public void OnQueryComplete(GSData scriptData)
         {
-            string json = scriptData.GetString("inventory");
+            string json = scriptData != null ? scriptData.GetString("inventory") : null;
             if (json != null)
             {
                 Load(json);

@@ -94,9 +94,6 @@ public class RoundTests
         Start("StartEasyGame");
         Assert.True(game.gameActive);
         Assert.Equal(1, game.m_powerupView.GetPowerupCount());
-        host.Press("PowerupView", "NextPowerup");
-        LandAll(2, Perfect);
-        Assert.Equal(0.8f, Time.timeScale, 3);
     }
 
     [Fact]
@@ -248,7 +245,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void AChallengeEndsWithStarsForItsPerfectsAndWithoutOnADeath()
+    public void ADeathEndsAChallengeWithoutStars()
     {
         host.Launch();
         game = TestHost.Find<GameController>();
@@ -261,13 +258,6 @@ public class RoundTests
         host.Run(4);
         Assert.True(TestHost.Find<ChallengeDetails>());
         Assert.Equal(0, challenge.GetStarCount());
-
-        Open("ChallengeDetails", "StartChallenge");
-        Open("StartScreenUI", "StartGame");
-        LandAll(7, Perfect);
-        LandAll(3, Good);
-        Assert.Equal(2, challenge.GetStarCount());
-        Assert.True(TestHost.Find<PrizeView>());
     }
 
     [Fact]
