@@ -3,8 +3,6 @@
 // "<id>/picture" query answers a blank 128x128 texture. FB.LogOut signs out (tests).
 using System;
 using System.Collections.Generic;
-using System.Security.Cryptography;
-using System.Text;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -52,9 +50,7 @@ namespace Facebook.Unity
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
         /// <summary>The one local account (the server stand-in checks tokens against it).</summary>
-        internal static AccessToken Account => new AccessToken { TokenString = "EAA" + Hash("token:"), UserId = Hash("id:") };
-
-        static string Hash(string salt) => Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(salt + SystemInfo.deviceUniqueIdentifier)), 0, 8).ToLowerInvariant();
+        internal static AccessToken Account => new AccessToken { TokenString = "EAA" + SystemInfo.Hash("token:" + SystemInfo.deviceUniqueIdentifier), UserId = SystemInfo.Hash("id:" + SystemInfo.deviceUniqueIdentifier) };
 
         public static void Init(Action onInitComplete)
         {

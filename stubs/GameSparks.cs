@@ -5,8 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using GameSparks.Api.Responses;
 using Newtonsoft.Json;
 
@@ -28,7 +26,6 @@ namespace GameSparks.Core
         public string GetString(string name) => BaseData.TryGetValue(name, out object value) ? value as string : null;
         public long? GetLong(string name) => Get(name, Convert.ToInt64);
         public int? GetInt(string name) => Get(name, Convert.ToInt32);
-        public float? GetFloat(string name) => Get(name, Convert.ToSingle);
 
         T? Get<T>(string name, Func<object, T> convert) where T : struct => BaseData.TryGetValue(name, out object value) && value != null ? convert(value) : null;
     }
@@ -46,13 +43,12 @@ namespace GameSparks.Core
         internal class Entry
         {
             public Player Player;
-            public long Score, Order;
+            public long Score;
             public Dictionary<string, object> Data;
         }
 
         static readonly Dictionary<string, Player> s_players = new Dictionary<string, Player>();
         static readonly Dictionary<string, List<Entry>> s_leaderboards = new Dictionary<string, List<Entry>>();
-        static long s_posts;
 
         /// <summary>The last player that authenticated.</summary>
         internal static Player Current;
@@ -69,7 +65,7 @@ namespace GameSparks.Core
             GS.GameSparksAvailable?.Invoke(true);
         }
 
-        /// <summary>Forgets every player and leaderboard and stops the server (tests).</summary>
+        /// <summary>Forgets every player, leaderboard and GameSparksAvailable handler and stops the server (tests).</summary>
         public static void Reset()
         {
             s_players.Clear();
@@ -77,6 +73,7 @@ namespace GameSparks.Core
             Current = null;
             ClockOffset = TimeSpan.Zero;
             GS.Available = false;
+            GS.GameSparksAvailable = null;
         }
 
         internal static GSData Error(string key, string value) => new GSData(new Dictionary<string, object> { [key] = value });
@@ -84,7 +81,7 @@ namespace GameSparks.Core
         /// <summary>Finds the player made for this key, or makes one (whose first daily bonus is one interval away).</summary>
         internal static Player Get(string key, string displayName, out bool made)
         {
-            string id = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(key)), 0, 12).ToLowerInvariant();
+            string id = UnityEngine.SystemInfo.Hash(key);
             made = !s_players.TryGetValue(id, out Player player);
             if (made)
             {
@@ -98,24 +95,18 @@ namespace GameSparks.Core
         {
             Current = player;
             response.UserId = player.Id;
-            response.DisplayName = player.DisplayName;
             response.NewPlayer = made;
         }
 
         /// <summary>
-        /// Signs in through a linked account: the player that has it; else the current player when asked to link and
-        /// it has no such account yet; else a new player. Without switchIfPossible, another player's account is refused.
+        /// Signs in through a linked account, as the game always asks (switch if possible, link to the current player):
+        /// the player that has it; else the current player when it has no such account yet; else a new player.
         /// </summary>
-        internal static void Connect(AuthenticationResponse response, string type, string externalId, bool link, bool switchIfPossible, string displayName)
+        internal static void Connect(AuthenticationResponse response, string type, string externalId, string displayName)
         {
             bool made = false;
             Player player = s_players.Values.FirstOrDefault(p => (p.ExternalIds.GetValueOrDefault(type) as string) == externalId);
-            if (player != null && player != Current && !switchIfPossible)
-            {
-                response.Errors = Error("authentication", "ACCOUNT_ALREADY_LINKED");
-                return;
-            }
-            if (player == null && link && Current != null && !Current.ExternalIds.ContainsKey(type))
+            if (player == null && Current != null && !Current.ExternalIds.ContainsKey(type))
             {
                 player = Current;
             }
@@ -124,10 +115,7 @@ namespace GameSparks.Core
                 player = Get(type + ":" + externalId, displayName, out made);
             }
             player.ExternalIds[type] = externalId;
-            if (displayName != null)
-            {
-                player.DisplayName = displayName;
-            }
+            player.DisplayName = displayName;
             SignIn(response, player, made);
         }
 
@@ -167,12 +155,12 @@ namespace GameSparks.Core
                 return;
             }
             entries.Remove(best);
-            entries.Add(new Entry { Player = player, Score = score, Order = s_posts++, Data = new Dictionary<string, object>(data) });
+            entries.Add(new Entry { Player = player, Score = score, Data = new Dictionary<string, object>(data) });
         }
 
-        /// <summary>Entries by score, best first; ties go to who got the score first.</summary>
+        /// <summary>Entries by score, best first; the list keeps posting order and the sort is stable, so ties go to who got the score first.</summary>
         internal static List<Entry> Ranked(string shortCode) =>
-            s_leaderboards.GetValueOrDefault(shortCode, new List<Entry>()).OrderByDescending(e => e.Score).ThenBy(e => e.Order).ToList();
+            s_leaderboards.GetValueOrDefault(shortCode, new List<Entry>()).OrderByDescending(e => e.Score).ToList();
     }
 }
 
@@ -191,7 +179,6 @@ namespace GameSparks.Api.Responses
     public class AuthenticationResponse : GSResponse
     {
         public string UserId { get; internal set; }
-        public string DisplayName { get; internal set; }
         public bool? NewPlayer { get; internal set; }
     }
 
@@ -269,10 +256,11 @@ namespace GameSparks.Api.Requests
     public class FacebookConnectRequest : GSRequest<AuthenticationResponse>
     {
         string m_accessToken;
-        bool m_switchIfPossible, m_syncDisplayName;
 
-        public FacebookConnectRequest SetSwitchIfPossible(bool value) { m_switchIfPossible = value; return this; }
-        public FacebookConnectRequest SetSyncDisplayName(bool value) { m_syncDisplayName = value; return this; }
+        /// <summary>The game always passes true; Connect acts on true.</summary>
+        public FacebookConnectRequest SetSwitchIfPossible(bool value) => this;
+        /// <summary>The game always passes true; Connect acts on true.</summary>
+        public FacebookConnectRequest SetSyncDisplayName(bool value) => this;
         public FacebookConnectRequest SetAccessToken(string accessToken) { m_accessToken = accessToken; return this; }
 
         internal override void Answer(AuthenticationResponse response, Player player)
@@ -283,18 +271,19 @@ namespace GameSparks.Api.Requests
                 response.Errors = GSServer.Error("accessToken", "NOTAUTHENTICATED");
                 return;
             }
-            GSServer.Connect(response, "FB", account.UserId, true, m_switchIfPossible, m_syncDisplayName ? Facebook.Unity.FB.AccountName : null);
+            GSServer.Connect(response, "FB", account.UserId, Facebook.Unity.FB.AccountName);
         }
     }
 
     public class GooglePlayConnectRequest : GSRequest<AuthenticationResponse>
     {
         string m_code, m_displayName;
-        bool m_doNotLinkToCurrentPlayer, m_switchIfPossible;
 
         public GooglePlayConnectRequest SetCode(string code) { m_code = code; return this; }
-        public GooglePlayConnectRequest SetDoNotLinkToCurrentPlayer(bool value) { m_doNotLinkToCurrentPlayer = value; return this; }
-        public GooglePlayConnectRequest SetSwitchIfPossible(bool value) { m_switchIfPossible = value; return this; }
+        /// <summary>The game always passes false; Connect acts on false.</summary>
+        public GooglePlayConnectRequest SetDoNotLinkToCurrentPlayer(bool value) => this;
+        /// <summary>The game always passes true; Connect acts on true.</summary>
+        public GooglePlayConnectRequest SetSwitchIfPossible(bool value) => this;
         /// <summary>The OAuth redirect of the code exchange, which has no part here.</summary>
         public GooglePlayConnectRequest SetRedirectUri(string redirectUri) => this;
         public GooglePlayConnectRequest SetDisplayName(string displayName) { m_displayName = displayName; return this; }
@@ -307,7 +296,7 @@ namespace GameSparks.Api.Requests
                 response.Errors = GSServer.Error("code", "NOTAUTHENTICATED");
                 return;
             }
-            GSServer.Connect(response, "GP", playerId, !m_doNotLinkToCurrentPlayer, m_switchIfPossible, m_displayName);
+            GSServer.Connect(response, "GP", playerId, m_displayName);
         }
     }
 

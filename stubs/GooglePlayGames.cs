@@ -3,10 +3,9 @@
 // player (id derived from the device id) who has a server auth code. SignOut signs out (tests).
 using System;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
+using UnityEngine.SocialPlatforms.Impl;
 
 namespace GooglePlayGames.BasicApi
 {
@@ -32,7 +31,7 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
 
-        readonly PlayGamesLocalUser m_localUser = new PlayGamesLocalUser();
+        readonly PlayGamesLocalUser m_localUser = new PlayGamesLocalUser { id = "g" + SystemInfo.Hash("player:" + SystemInfo.deviceUniqueIdentifier), userName = "Local Player" };
 
         public ILocalUser localUser => m_localUser;
 
@@ -45,7 +44,7 @@ namespace GooglePlayGames
 
         public bool IsAuthenticated() => m_localUser.authenticated;
 
-        public string GetServerAuthCode() => IsAuthenticated() ? "4/" + PlayGamesLocalUser.Hash("code:") : null;
+        public string GetServerAuthCode() => IsAuthenticated() ? "4/" + SystemInfo.Hash("code:" + SystemInfo.deviceUniqueIdentifier) : null;
 
         public string GetUserDisplayName() => IsAuthenticated() ? m_localUser.userName : null;
 
@@ -53,7 +52,7 @@ namespace GooglePlayGames
 
         public void SignOut()
         {
-            m_localUser.authenticated = false;
+            m_localUser.SignIn(false);
         }
 
         /// <summary>Only the signed-in local player is known here; other ids get no profile.</summary>
@@ -66,21 +65,19 @@ namespace GooglePlayGames
         internal static string PlayerOf(string code) => code != null && code == Instance.GetServerAuthCode() ? Instance.m_localUser.id : null;
     }
 
-    class PlayGamesLocalUser : ILocalUser
+    class PlayGamesLocalUser : LocalUser
     {
-        internal static string Hash(string salt) => Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(salt + SystemInfo.deviceUniqueIdentifier)), 0, 10).ToLowerInvariant();
-
-        public bool authenticated { get; set; }
-        public string id => "g" + Hash("player:");
-        public string userName => "Local Player";
-        public Texture2D image => authenticated ? new Texture2D(128, 128) : null;
-        public bool isFriend => false;
-        public UserState state => authenticated ? UserState.Online : UserState.Offline;
-
-        public void Authenticate(Action<bool> callback)
+        internal void SignIn(bool value)
         {
-            authenticated = PlayGamesPlatform.SignInAvailable;
-            callback(authenticated);
+            authenticated = value;
+            state = value ? UserState.Online : UserState.Offline;
+            image = value ? new Texture2D(128, 128) : null;
+        }
+
+        public override void Authenticate(Action<bool> callback)
+        {
+            SignIn(PlayGamesPlatform.SignInAvailable);
+            base.Authenticate(callback);
         }
     }
 }

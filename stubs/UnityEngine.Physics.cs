@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1 }
+    public enum ForceMode { Impulse }
 
     [Flags]
     public enum RigidbodyConstraints
@@ -60,15 +60,16 @@ namespace UnityEngine
         const float k_gravity = -9.81f, k_skin = 1E-4f;
 
         public Vector3 velocity;
-        public float mass = 1;
-        public bool useGravity = true;
         public bool isKinematic;
         public RigidbodyConstraints constraints;
         readonly HashSet<Collider> m_touching = new HashSet<Collider>();
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        /// <summary>
+        /// An impulse on a body of mass 1.
+        /// </summary>
+        public void AddForce(Vector3 force, ForceMode mode)
         {
-            velocity += force / mass * (mode == ForceMode.Force ? Time.deltaTime : 1);
+            velocity += force;
         }
 
         bool Frozen(RigidbodyConstraints axis) => (constraints & axis) != 0;
@@ -81,10 +82,7 @@ namespace UnityEngine
         /// </summary>
         internal void Step(float dt, List<BoxCollider> boxes)
         {
-            if (useGravity)
-            {
-                velocity.y += k_gravity * dt;
-            }
+            velocity.y += k_gravity * dt;
             velocity = Free(velocity);
             BoxCollider own = GetComponent<BoxCollider>();
             Vector3 lastMin = default, min, max, otherMin, otherMax;

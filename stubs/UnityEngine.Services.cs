@@ -11,7 +11,7 @@ using UnityEngine.SocialPlatforms.Impl;
 
 namespace UnityEngine
 {
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public class Logger
     {
@@ -50,6 +50,9 @@ namespace UnityEngine
         public static string deviceModel => RuntimeInformation.OSDescription;
         public static string deviceName => Environment.MachineName;
         public static string deviceUniqueIdentifier => Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant();
+
+        /// <summary>The stand-ins' ids, tokens and codes: a short hex hash of the text.</summary>
+        internal static string Hash(string text) => Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(text)), 0, 12).ToLowerInvariant();
     }
 
     static class JsonFile
@@ -108,9 +111,7 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) => JsonFile.Get(Values, key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0) => JsonFile.Get(Values, key, defaultValue);
         public static string GetString(string key, string defaultValue = "") => JsonFile.Get(Values, key, defaultValue);
-        public static bool GetBool(string key, bool defaultValue = false) => JsonFile.Get(Values, key, defaultValue);
 
         internal static void Reset()
         {
@@ -163,7 +164,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-    public enum UserState { Online, OnlineAndAway, OnlineAndBusy, Offline, Playing }
+    public enum UserState { Online, Offline }
 
     public interface IUserProfile
     {
@@ -202,7 +203,7 @@ namespace UnityEngine.SocialPlatforms.Impl
     {
         public bool authenticated { get; set; }
 
-        public void Authenticate(Action<bool> callback) { callback(authenticated); }
+        public virtual void Authenticate(Action<bool> callback) { callback(authenticated); }
     }
 }
 

@@ -1,6 +1,4 @@
 // Stands in for the Unity engine's UI, images, animation, audio and particles: a plain stand-in, not the engine.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Texture2D : Object
@@ -12,13 +10,11 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A blank sprite: it only knows its texture.
+    /// A blank sprite.
     /// </summary>
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     public class MeshRenderer : Component
@@ -26,25 +22,23 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Keeps the parameters it is given; there is no animation here.
+    /// There is no animation here.
     /// </summary>
     public class Animator : Component
     {
-        readonly Dictionary<string, object> m_parameters = new Dictionary<string, object>();
-
-        public void SetBool(string name, bool value) { m_parameters[name] = value; }
-        public void SetTrigger(string name) { m_parameters[name] = true; }
-    }
-
-    public class AudioClip : Object
-    {
-        public float length { get; private set; }
-
-        public static AudioClip Create(string name, float seconds) => new AudioClip { name = name, length = seconds };
+        public void SetBool(string name, bool value) { }
+        public void SetTrigger(string name) { }
     }
 
     /// <summary>
-    /// A source plays its clip for the clip's length in game time; a looping one plays until stopped.
+    /// There are no audio files here, so a clip has no length.
+    /// </summary>
+    public class AudioClip : Object
+    {
+    }
+
+    /// <summary>
+    /// A looping source plays its clip until stopped; any other ends at once, its clip having no length.
     /// </summary>
     public class AudioSource : Component
     {
@@ -53,55 +47,35 @@ namespace UnityEngine
         public float pitch = 1;
         public bool loop;
         bool m_playing, m_paused;
-        float m_end, m_left;
 
-        public bool isPlaying => m_playing && !m_paused && (loop || Time.time < m_end);
+        public bool isPlaying => m_playing && !m_paused && loop;
 
         public void Play()
         {
             m_playing = clip is not null;
             m_paused = false;
-            m_end = Time.time + (clip is null ? 0 : clip.length);
         }
 
         public void Stop() { m_playing = false; }
-
-        public void Pause()
-        {
-            m_paused = true;
-            m_left = m_end - Time.time;
-        }
-
-        public void UnPause()
-        {
-            if (m_paused)
-            {
-                m_end = Time.time + m_left;
-            }
-            m_paused = false;
-        }
+        public void Pause() { m_paused = true; }
+        public void UnPause() { m_paused = false; }
     }
 
+    /// <summary>
+    /// There are no particles here.
+    /// </summary>
     public class ParticleSystem : Component
     {
-        MinMaxGradient m_startColor;
-
-        public MainModule main => new MainModule(this);
+        public MainModule main => new MainModule();
 
         public struct MainModule
         {
-            readonly ParticleSystem m_system;
-
-            internal MainModule(ParticleSystem system) { m_system = system; }
-
-            public MinMaxGradient startColor { get => m_system.m_startColor; set => m_system.m_startColor = value; }
+            public MinMaxGradient startColor { set { } }
         }
 
         public struct MinMaxGradient
         {
-            public Color color;
-
-            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient { color = color };
+            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient();
         }
     }
 }

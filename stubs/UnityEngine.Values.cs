@@ -131,11 +131,12 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// Nothing reads a rectangle here.
+    /// </summary>
     public struct Rect
     {
-        public float x, y, width, height;
-
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public Rect(float x, float y, float width, float height) { }
     }
 
     public static class Mathf
@@ -161,7 +162,7 @@ namespace UnityEngine
         /// <summary>
         /// The int form excludes max; min == max gives min.
         /// </summary>
-        public static int Range(int min, int max) => min < max ? s_random.Next(min, max) : min;
+        public static int Range(int min, int max) => s_random.Next(min, max);
         public static float Range(float min, float max) => min + (float)s_random.NextDouble() * (max - min);
     }
 }

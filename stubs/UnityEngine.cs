@@ -37,7 +37,6 @@ namespace UnityEngine
             (target as GameObject ?? ((Component)target).gameObject).m_keep = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, null, false);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Clone(original, parent, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Engine.Clone(original, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Engine.Clone(original, parent, true, position, rotation);
@@ -48,7 +47,7 @@ namespace UnityEngine
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_activeSelf = true, m_keep, m_prefab;
 
-        public GameObject(string name = "New Game Object")
+        public GameObject(string name)
         {
             this.name = name;
             m_components.Add(new Transform { m_gameObject = this });
@@ -153,8 +152,7 @@ namespace UnityEngine
         /// </summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            Coroutine c = new Coroutine { m_owner = this };
-            c.m_stack.Push(routine);
+            Coroutine c = new Coroutine { m_owner = this, m_routine = routine };
             Engine.Run(c);
             if (!c.m_done)
             {
@@ -164,20 +162,16 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour m_owner;
-        internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
+        internal IEnumerator m_routine;
         internal object m_wait;
         internal int m_frame;
         internal bool m_done;
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 
@@ -230,7 +224,7 @@ namespace UnityEngine
         static int s_building;
         internal static string s_load;
 
-        public static string PlayerPrefsPath = "stax.prefs.json";
+        public static string PlayerPrefsPath = "player.prefs.json";
         public static string RemoteSettingsPath = "remote-settings.json";
 
         /// <summary>
@@ -377,23 +371,11 @@ namespace UnityEngine
         {
             try
             {
-                while (c.m_stack.Count > 0)
+                if (c.m_routine.MoveNext())
                 {
-                    IEnumerator e = c.m_stack.Peek();
-                    if (!e.MoveNext())
-                    {
-                        c.m_stack.Pop();
-                    }
-                    else if (e.Current is IEnumerator inner)
-                    {
-                        c.m_stack.Push(inner);
-                    }
-                    else
-                    {
-                        c.m_wait = e.Current;
-                        c.m_frame = Time.frameCount;
-                        return;
-                    }
+                    c.m_wait = c.m_routine.Current;
+                    c.m_frame = Time.frameCount;
+                    return;
                 }
             }
             catch (Exception e)

@@ -11,18 +11,17 @@ using UnityEngine.Purchasing;
 /// </summary>
 public class TestHost
 {
-    public readonly string Folder = Directory.CreateTempSubdirectory("stax").FullName;
-
     public TestHost()
     {
+        string folder = Directory.CreateTempSubdirectory("game").FullName;
         GSServer.Reset();
         FB.LogOut();
         PlayGamesPlatform.SignInAvailable = false;
         PlayGamesPlatform.Instance.SignOut();
         UniRate.Instance.PromptCount = 0;
         StandardPurchasingModule.AnswerPaid = false;
-        Engine.PlayerPrefsPath = Path.Combine(Folder, "stax.prefs.json");
-        Engine.RemoteSettingsPath = Path.Combine(Folder, "remote-settings.json");
+        Engine.PlayerPrefsPath = Path.Combine(folder, "player.prefs.json");
+        Engine.RemoteSettingsPath = Path.Combine(folder, "remote-settings.json");
     }
 
     public void RemoteSettings(string json)
