@@ -10,8 +10,7 @@ public class TimingData
     public List<SpawnTiming> m_timings = new List<SpawnTiming>();
 
     /// <summary>
-    /// Starts at −1 so the first GetNextTiming returns entry 0; Reset sets 0, so after a reset the
-    /// first entry is skipped.
+    /// Starts at −1 so the first GetNextTiming returns entry 0, as it does again after a Reset.
     /// </summary>
     int m_index = -1;
 
@@ -32,7 +31,7 @@ public class TimingData
 
     public void Reset()
     {
-        m_index = 0;
+        m_index = -1;
     }
 
     /// <summary>

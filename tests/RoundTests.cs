@@ -291,4 +291,17 @@ public class RoundTests
             Console.SetError(error);
         }
     }
+
+    [Fact]
+    public void ALevelReplaysEveryTimingOnceItsSequencesRunOut()
+    {
+        LevelData level = LevelData.Load("Levels/Classic");
+        int total = level.m_sequences.Sum(sequence => sequence.m_timings.Count);
+        for (int i = 0; i < total; i++)
+        {
+            level.GetNextSpawn();
+        }
+        TimingData.SpawnTiming next = level.GetNextSpawn();
+        Assert.Same(level.m_sequences[0].m_timings[0], next);
+    }
 }
