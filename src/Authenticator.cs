@@ -218,6 +218,8 @@ public class Authenticator : ReactorController
 			}
 		}
 
+		Stax.Get().m_analytics.OnLogin(authType, authenticationStatus);
+
 		if (OnAuthenticated != null)
 		{
 			// The callback receives true exactly when the response carried no errors.

@@ -169,7 +169,7 @@ public class PetDetails : MainMenuWindow
 
     void Update()
     {
-        if (m_pet.IsForaging())
+        if (m_pet.IsForaging() || ForagingContainer.activeSelf)
         {
             m_fTimeUntilRefresh -= Time.deltaTime;
             if (m_fTimeUntilRefresh <= 0)

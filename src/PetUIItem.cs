@@ -50,6 +50,8 @@ public class PetUIItem : MonoBehaviour
     /// </summary>
     public void Refresh()
     {
+        m_PetName.text = m_pet.DisplayName;
+        m_fTimeUntilRefresh = 0.0f;
         PetContainer.gameObject.SetActive(false);
         unknownImage.gameObject.SetActive(false);
         tiredImage.gameObject.SetActive(false);
@@ -162,11 +164,12 @@ public class PetUIItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Only foraging pets tick, so the countdown text is rewritten at most once per second.
+    /// Foraging pets tick, and once more after the forage ends to redraw; the countdown text is
+    /// rewritten at most once per second.
     /// </summary>
     private void Update()
     {
-        if (m_pet.IsForaging())
+        if (m_pet.IsForaging() || m_fTimeUntilRefresh > 0.0f)
         {
             m_fTimeUntilRefresh -= Time.deltaTime;
             if (m_fTimeUntilRefresh <= 0.0f)

@@ -41,6 +41,7 @@ public class ProfileImage : WindowUI
 				// Uses the Social local user image; the rect assumes a texture of at least
 				// 128x128.
 				m_ProfileImage.sprite = Sprite.Create(UnityEngine.Social.localUser.image, new Rect(0f, 0f, 128f, 128f), new Vector2(0f, 0f));
+				base.Show(show, onComplete);
 			}
 		}
 		else

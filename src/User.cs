@@ -212,8 +212,8 @@ public class User : ReactorController {
                 availablePets++;
                 continue;
             }
-            // Strict comparison: a pet costing exactly the current balance is not counted.
-            if (pet.GetCost() < softCurrency)
+            // A pet costing exactly the current balance can be fed, so it counts.
+            if (pet.GetCost() <= softCurrency)
             {
                 availablePets++;
                 continue;

@@ -73,6 +73,16 @@ public class MenuTests
     }
 
     [Fact]
+    public void StartScreenRemindsOfATiredPetThePlayerCanJustFeed()
+    {
+        host.Launch();
+        Give("pet_cat 1", "coins 150");
+        Consume(Pet("pet_cat"), 3);
+        Open("MainMenu", "ShowStartScreen");
+        Assert.True(TestHost.Find<StartScreenUI>().PetReminderView.activeSelf);
+    }
+
+    [Fact]
     public void FedPetIsRecruitedAndSpendsARoundInTheNextRound()
     {
         host.Launch();
@@ -165,11 +175,19 @@ public class MenuTests
         Assert.Equal(1, bunny.GetRemainingPlayableRounds());
 
         host.Run(11);
-        Open("PetDetails", "BackToPets");
-        Assert.Equal("3/3", TestHost.Find<PetUIItem>().m_PlayableRoundsRemainingText.text);
-        Open("PetUIItem", "OnClick");
         Assert.True(details.DiscoveredContainer.activeSelf);
         Assert.Equal("BUNNY IS READY TO PLAY!", details.description.text);
+
+        Consume(bunny, 1);
+        host.Press("PetDetails", "SendToForage");
+        Open("PetDetails", "BackToPets");
+        PetUIItem item = TestHost.Find<PetUIItem>();
+        Assert.NotEqual("Bunny", item.m_PetName.text);
+        GameSparks.Core.GSServer.ClockOffset += TimeSpan.FromSeconds(60 * 60);
+        Stax.Get().m_user.RefreshAccountDetails();
+        host.Run(2);
+        Assert.Equal("Bunny", item.m_PetName.text);
+        Assert.Equal("3/3", item.m_PlayableRoundsRemainingText.text);
     }
 
     [Fact]
