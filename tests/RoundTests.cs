@@ -227,7 +227,7 @@ public class RoundTests
         Stax.Get().m_user.SelectedPets.Add(bunny);
         Open("MainMenu", "ShowStartScreen");
         Open("StartScreenUI", "StartGame");
-        Assert.Single(Engine.Objects.Where(o => o.activeInHierarchy && o.GetComponent<UIHeart>()));
+        Assert.Single(Engine.Objects, o => o.activeInHierarchy && o.GetComponent<UIHeart>());
         LandAll(2, Perfect);
 
         host.Run(3.5f);
@@ -235,7 +235,7 @@ public class RoundTests
         Assert.Equal(2.25f, game.m_character.transform.position.y, 2);
         ColorUtility.TryParseHtmlString(bunny.colorHex, out Color color);
         Assert.Equal(color, game.m_character.m_characterView.CharacterGenerator.m_color);
-        Assert.Empty(Engine.Objects.Where(o => o.activeInHierarchy && o.GetComponent<UIHeart>()));
+        Assert.DoesNotContain(Engine.Objects, o => o.activeInHierarchy && o.GetComponent<UIHeart>());
         Land(Perfect);
         Assert.Equal(3.25f, game.m_character.transform.position.y, 2);
 
