@@ -28,9 +28,7 @@ public class Analytics : ReactorController
             }
             else if(type == typeof(float) || type == typeof(double))
             {
-                // A boxed double here fails the float unbox cast, so only float values are safe to
-                // pass.
-                param = new Firebase.Analytics.Parameter(key, (double)((float)data[key]));
+                param = new Firebase.Analytics.Parameter(key, System.Convert.ToDouble(data[key]));
             }
             else if(type == typeof(string))
             {
@@ -132,7 +130,7 @@ public class Analytics : ReactorController
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         // Added as a float literal so ToFirebase takes its float branch and sends a double.
         parameters.Add("value", 0.01f);
-        parameters.Add("USD", true);
+        parameters.Add("currency", "USD");
         parameters.Add("reward", rewardType);
 
         FirebaseAnalytics.LogEvent("on_ad_complete", ToFirebase(parameters));

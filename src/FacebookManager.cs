@@ -98,6 +98,11 @@ public class FacebookManager : ReactorController
 			var perms = new List<string>(){"public_profile"};
 			FB.LogInWithReadPermissions(perms, OnLoginComplete);
 		}
+		else
+		{
+			// Already logged in to the SDK: nothing to show, so the caller goes on at once.
+			onLoginComplete?.Invoke();
+		}
 	}
 
 	public void OnLoginComplete(ILoginResult result)

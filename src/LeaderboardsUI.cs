@@ -100,7 +100,7 @@ public class LeaderboardsUI : MainMenuWindow
 
     private void OnFBImageComplete(IGraphResult result, LeaderboardItem item)
     {
-        if (item != null && item.m_ProfileImage != null)
+        if (item != null && item.m_ProfileImage != null && result.Texture != null)
         {
             // The rect assumes the 128x128 size requested in the Graph query.
             item.m_ProfileImage.sprite = Sprite.Create(result.Texture, new Rect(0, 0, 128, 128), Vector2.zero);

@@ -68,10 +68,9 @@ public class PowerupView : MonoBehaviour
             return;
         }
         
-        m_gameController.m_AudioManager.Play(AudioManager.AudioTrigger.TimeDilation);
-
         if (m_powerups.Count > 0)
         {
+            m_gameController.m_AudioManager.Play(AudioManager.AudioTrigger.TimeDilation);
             m_currentPowerup = m_powerups.Dequeue();
         }
         else

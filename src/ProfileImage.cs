@@ -54,7 +54,9 @@ public class ProfileImage : WindowUI
 		if (m_ProfileImage == null)
 			return;
 
-		m_ProfileImage.sprite = Sprite.Create(result.Texture, new Rect(0f, 0f, 128f, 128f), Vector2.zero);
+		// A failed request brings no texture; the window still shows, with the image it had.
+		if (result.Texture != null)
+			m_ProfileImage.sprite = Sprite.Create(result.Texture, new Rect(0f, 0f, 128f, 128f), Vector2.zero);
 		base.Show(true,onComplete);
 	}
 }

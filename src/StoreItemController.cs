@@ -20,13 +20,15 @@ public class StoreItemController : MonoBehaviour
     {
         for(int i = 0; i < m_characters.Count; ++i)
         {
-            Destroy(m_characters[i]);
+            Destroy(m_characters[i].gameObject);
         }
+        m_characters.Clear();
 
         for (int i = 0; i < m_environments.Count; ++i)
         {
-            Destroy(m_environments[i]);
+            Destroy(m_environments[i].gameObject);
         }
+        m_environments.Clear();
 
         // Each pass adds one tile to each list, so both grids always get the same count.
         for (int i = 0; i < 20; ++i)

@@ -186,13 +186,19 @@ public class WindowUI : MonoBehaviour
 
         Stax.Get().m_audioManager.Play(AudioManager.AudioTrigger.WindowHide);
 
-        while (animTime > 0.0f)
+        while (animTime > 0.0f && !m_bIsShowing)
         {
             animTime -= Time.deltaTime;
 
             float percent = 1.0f - (animTime / AnimationTime);
             gameObject.transform.localPosition = Vector3.Lerp(startPosition, endPosition, percent);
             yield return new WaitForEndOfFrame();
+        }
+
+        // A Show during the slide-out takes over: the window stays up and this hide is dropped.
+        if (m_bIsShowing)
+        {
+            yield break;
         }
 
         OnHideComplete();

@@ -21,6 +21,11 @@ public class bootstrap : MonoBehaviour
         GS.GameSparksAvailable += GsServiceHandler;
     }
 
+    void OnDestroy()
+    {
+        GS.GameSparksAvailable -= GsServiceHandler;
+    }
+
     private void Start()
     {
         mainGame.Initialize();

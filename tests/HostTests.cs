@@ -145,6 +145,39 @@ public class HostTests
     }
 
     [Fact]
+    public void FacebookConnectTriedOfflineLinksOnceTheServerAnswers()
+    {
+        host.Launch(server: false);
+        host.Run(5);
+        host.Press("PlayUI", "FacebookLogin");
+        Authenticator auth = Stax.Get().m_authenticator;
+        Assert.False(auth.IsSocialConnected());
+
+        GSServer.Start();
+        host.Press("PlayUI", "FacebookLogin");
+        host.Run(1);
+        Assert.True(auth.IsFacebookConnected());
+        Assert.Null(TestHost.Find<FacebookConnectButton>());
+    }
+
+    [Fact]
+    public void AShowDuringTheSlideOutKeepsThePlayScreenUp()
+    {
+        host.Launch();
+        host.Press("MainMenu", "ShowPets");
+        host.Run(0.1f);
+        host.Press("MainMenu", "ShowMainScreen");
+        host.Run(1);
+        Assert.NotNull(TestHost.Find<PlayUI>());
+        Assert.Null(TestHost.Find<PetsUI>());
+
+        host.Press("MainMenu", "ShowSettings");
+        host.Run(1);
+        Assert.Null(TestHost.Find<PlayUI>());
+        Assert.NotNull(TestHost.Find<SettingsUI>());
+    }
+
+    [Fact]
     public void EvenLaunchWithoutSocialAccountOpensTheLeaderboards()
     {
         host.Launch();
