@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The host's jobs (issue 6) and the rules they rest on, run through the example's scenes.
+/// The host's jobs and the rules they rest on, run through the example's scenes.
 /// </summary>
 public class HostTests
 {

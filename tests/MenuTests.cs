@@ -9,7 +9,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>
-/// The menus' jobs (issue 4): pets, challenges, leaderboards, store and console, run through the
+/// The menus' jobs: pets, challenges, leaderboards, store and console, run through the
 /// example's scenes, and the rules they rest on.
 /// </summary>
 public class MenuTests

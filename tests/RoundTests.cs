@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The round's jobs (issue 5) and the rules they rest on, played through the example's scenes.
+/// The round's jobs and the rules they rest on, played through the example's scenes.
 /// </summary>
 public class RoundTests
 {
