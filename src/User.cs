@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using GameSparks.Api.Responses;
-using GameSparks.Api.Responses;
-using GameSparks.Api.Requests;
 using GameSparks.Api.Requests;
 using BaseReactorItems;
 using Reactor5.Core;
