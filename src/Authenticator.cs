@@ -210,12 +210,7 @@ public class Authenticator : ReactorController
 		{
 			authenticationStatus = Status.Authenticated;
 			Debug.Log("Login Complete!");
-			bool isNewPlayer = false;
 			UserID = authResponse.UserId;
-			if (authResponse.NewPlayer != null)
-			{
-				isNewPlayer = authResponse.NewPlayer.Value;
-			}
 		}
 
 		Stax.Get().m_analytics.OnLogin(authType, authenticationStatus);

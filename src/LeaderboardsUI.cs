@@ -30,8 +30,6 @@ public class LeaderboardsUI : MainMenuWindow
 
     public override void Show(bool show, Action onComplete = null)
     {
-        bool isFacebookConnected = Stax.Get().m_authenticator.IsSocialConnected();
-
         if(show)
         {
             RefreshLBData();

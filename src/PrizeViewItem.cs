@@ -18,7 +18,7 @@ public class PrizeViewItem : MonoBehaviour
 		{
 			icon.gameObject.SetActive(false);
 
-			GameObject itemPrefab = GameObject.Instantiate<GameObject>(Resources.Load<GameObject>(itemData.PrefabPath),prefabParent.transform);
+			GameObject.Instantiate<GameObject>(Resources.Load<GameObject>(itemData.PrefabPath),prefabParent.transform);
 		}
 		else
 		{	

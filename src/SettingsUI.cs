@@ -28,13 +28,13 @@ public class SettingsUI : MainMenuWindow
 
     public void ToggleMusic()
     {
-        bool enabled = !Stax.Get().m_audioManager.ToggleMusic();
+        Stax.Get().m_audioManager.ToggleMusic();
         UpdateColors();
     }
 
     public void ToggleSFX()
     {
-        bool enabled = !Stax.Get().m_audioManager.ToggleSFX();
+        Stax.Get().m_audioManager.ToggleSFX();
         UpdateColors();
     }
     /// <summary>

@@ -149,10 +149,6 @@ public class Stax : MonoBehaviour
 
     public void Login(System.Action<bool> onComplete)
     {
-
-        // userId is read but not used afterwards.
-        string userId = GetUserID();
-
         m_authenticator.Login((success) =>
         {
             // Runs on both success and failure, so inventory and account details refresh whatever

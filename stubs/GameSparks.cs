@@ -79,11 +79,10 @@ namespace GameSparks.Core
         internal static GSData Error(string key, string value) => new GSData(new Dictionary<string, object> { [key] = value });
 
         /// <summary>Finds the player made for this key, or makes one (whose first daily bonus is one interval away).</summary>
-        internal static Player Get(string key, string displayName, out bool made)
+        internal static Player Get(string key, string displayName)
         {
             string id = UnityEngine.SystemInfo.Hash(key);
-            made = !s_players.TryGetValue(id, out Player player);
-            if (made)
+            if (!s_players.TryGetValue(id, out Player player))
             {
                 s_players[id] = player = new Player { Id = id, DisplayName = displayName };
                 player.ScriptData["lastDailyBonusClaim"] = NowMs;
@@ -91,11 +90,10 @@ namespace GameSparks.Core
             return player;
         }
 
-        internal static void SignIn(AuthenticationResponse response, Player player, bool made)
+        internal static void SignIn(AuthenticationResponse response, Player player)
         {
             Current = player;
             response.UserId = player.Id;
-            response.NewPlayer = made;
         }
 
         /// <summary>
@@ -104,7 +102,6 @@ namespace GameSparks.Core
         /// </summary>
         internal static void Connect(AuthenticationResponse response, string type, string externalId, string displayName)
         {
-            bool made = false;
             Player player = s_players.Values.FirstOrDefault(p => (p.ExternalIds.GetValueOrDefault(type) as string) == externalId);
             if (player == null && Current != null && !Current.ExternalIds.ContainsKey(type))
             {
@@ -112,11 +109,11 @@ namespace GameSparks.Core
             }
             if (player == null)
             {
-                player = Get(type + ":" + externalId, displayName, out made);
+                player = Get(type + ":" + externalId, displayName);
             }
             player.ExternalIds[type] = externalId;
             player.DisplayName = displayName;
-            SignIn(response, player, made);
+            SignIn(response, player);
         }
 
         /// <summary>The server's own events; answers the error, or null when accepted.</summary>
@@ -179,7 +176,6 @@ namespace GameSparks.Api.Responses
     public class AuthenticationResponse : GSResponse
     {
         public string UserId { get; internal set; }
-        public bool? NewPlayer { get; internal set; }
     }
 
     public class LogEventResponse : GSResponse { }
@@ -248,8 +244,8 @@ namespace GameSparks.Api.Requests
 
         internal override void Answer(AuthenticationResponse response, Player player)
         {
-            Player device = GSServer.Get("device:" + UnityEngine.SystemInfo.deviceUniqueIdentifier, m_displayName, out bool made);
-            GSServer.SignIn(response, device, made);
+            Player device = GSServer.Get("device:" + UnityEngine.SystemInfo.deviceUniqueIdentifier, m_displayName);
+            GSServer.SignIn(response, device);
         }
     }
 
