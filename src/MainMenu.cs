@@ -58,10 +58,9 @@ public class MainMenu : MonoBehaviour
         {
             firstShow = false;
 
-            Stax stax = Stax.Get();
             // On even launch counts only, a user with no social account is sent to the
             // leaderboards.
-            if (stax.m_launchCount % 2 == 0 && !Stax.Get().m_authenticator.IsSocialConnected())
+            if (Stax.Get().m_launchCount % 2 == 0 && !Stax.Get().m_authenticator.IsSocialConnected())
             {
                 ShowLB(MenuID.MainScreen);
             }

@@ -194,8 +194,7 @@ public class PetDetails : MainMenuWindow
             if (!isSelected && user.SelectedPets.Count < 5)
             {
                 user.SelectedPets.Add(m_pet);
-                var core = Stax.Get();
-                core.m_analytics.LogPetAction("pet", m_pet.reference, "recruit");
+                Stax.Get().m_analytics.LogPetAction("pet", m_pet.reference, "recruit");
                 BackToPets();
             }
             else
@@ -231,8 +230,7 @@ public class PetDetails : MainMenuWindow
 
                 Refresh();
                 m_VFXController.SpawnFoodExplosion(m_CharacterView.transform.position);
-                var core = Stax.Get();
-                core.m_analytics.LogPetAction("pet", m_pet.reference, "feed");
+                Stax.Get().m_analytics.LogPetAction("pet", m_pet.reference, "feed");
                 Refresh();
             }
             else
@@ -251,8 +249,7 @@ public class PetDetails : MainMenuWindow
     {
         m_pet.SendToForage();
 
-        var core = Stax.Get();
-        core.m_analytics.LogPetAction("pet", m_pet.reference, "forage");
+        Stax.Get().m_analytics.LogPetAction("pet", m_pet.reference, "forage");
         Refresh();
     }
 

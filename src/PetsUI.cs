@@ -13,12 +13,11 @@ public class PetsUI : MainMenuWindow
         base.OnShowStart();
 
         petUIItemTemplate.gameObject.SetActive(false);
-        Stax stax = Stax.Get();
 
         // Items are built only on the first show; pets added later do not get an item.
         if (pets.Count == 0)
         {
-            foreach (var petData in stax.m_pets.GetAll())
+            foreach (var petData in Stax.Get().m_pets.GetAll())
             {
                 // false keeps the template's local layout under the container.
                 PetUIItem pet = Instantiate(petUIItemTemplate, Container.transform, false);
