@@ -121,7 +121,7 @@ public class EarningsController : MonoBehaviour
 
 		textFlyouts.Add(flyout);
 
-		goalTotal = (float)newTotal;
+		goalTotal = newTotal;
 	}
 
 	void UpdateText()

@@ -56,7 +56,7 @@ public class FacebookManager : ReactorController
 
 	public override void Initialize()
 	{
-		Initialize( (Action)null );
+		Initialize( null );
 
 		base.Initialize();
 	}

@@ -21,7 +21,7 @@ public class PrizeView : WindowUI
 		}
 
 		// Loads the prefab from Resources on each call. The parent defaults to the game canvas.
-		PrizeView view = (PrizeView)GameObject.Instantiate(Resources.Load<PrizeView>(prefabPath),parent.transform);
+		PrizeView view = GameObject.Instantiate(Resources.Load<PrizeView>(prefabPath),parent.transform);
 		view.Setup(prize, wallet, title, onClose);
 
 		return view;
