@@ -17,9 +17,7 @@ public class ChallengeMode
 		string filePath = "challenges/" + challengeLevel;
 
 		TextAsset levelText = Resources.Load<TextAsset>(filePath);
-		ChallengeMode level = JsonConvert.DeserializeObject<ChallengeMode>(levelText.text);
-
-		return level;
+		return JsonConvert.DeserializeObject<ChallengeMode>(levelText.text);
 	}
 
 	public int GetStarCount( int levelIndex )

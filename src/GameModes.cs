@@ -16,7 +16,6 @@ public class GameModes : ReactorController
     /// </summary>
     public GameMode Get(string reference)
     {
-        GameMode gameMode = new GameMode(m_dataController.m_dataStore.GameModes.Get(reference), m_prizes);
-        return gameMode;
+        return new GameMode(m_dataController.m_dataStore.GameModes.Get(reference), m_prizes);
     }
 }

@@ -68,7 +68,6 @@ public class LevelData
     public static LevelData Load(string filePath)
     {
         TextAsset file = Resources.Load<TextAsset>(filePath);
-        LevelData data = JsonConvert.DeserializeObject<LevelData>(file.text);
-        return data;
+        return JsonConvert.DeserializeObject<LevelData>(file.text);
     }
 }

@@ -15,7 +15,6 @@ public class Prizes : ReactorController
     /// </summary>
     public Prize Get(string reference)
     {
-        Prize prize = new Prize(m_dataController.m_dataStore.Prizes.Get(reference));
-        return prize;
+        return new Prize(m_dataController.m_dataStore.Prizes.Get(reference));
     }
 }

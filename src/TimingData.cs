@@ -25,8 +25,7 @@ public class TimingData
     public static TimingData Load(string filePath)
     {
         TextAsset file = Resources.Load<TextAsset>(filePath);
-        TimingData data = JsonConvert.DeserializeObject<TimingData>(file.text);
-        return data;
+        return JsonConvert.DeserializeObject<TimingData>(file.text);
     }
 
     public void Reset()
@@ -40,8 +39,7 @@ public class TimingData
     public SpawnTiming GetNextTiming()
     {
         m_index++;
-        SpawnTiming spawnTiming = GetCurrentTiming();
-        return spawnTiming;
+        return GetCurrentTiming();
     }
 
     public SpawnTiming GetCurrentTiming()

@@ -68,10 +68,7 @@ public class User : ReactorController {
 
     public static string GetAdSetting()
     {
-
-        string adSetting = RemoteSettings.GetString("adMode", "none");
-
-        return adSetting;
+        return RemoteSettings.GetString("adMode", "none");
     }
 
     /// <summary>
@@ -84,14 +81,11 @@ public class User : ReactorController {
         if (serverSyncTimeStamp > 0)
         {
             float timeSinceLastSync = Time.realtimeSinceStartup - serverSyncTimeStamp;
-            int time = serverTime + (int)timeSinceLastSync;
-            return time;
+            return serverTime + (int)timeSinceLastSync;
         }
 
         TimeSpan span = DateTime.UtcNow - new DateTime(1970, 1, 1);
-
-        int timeSeconds = (int)span.TotalSeconds;
-        return timeSeconds;
+        return (int)span.TotalSeconds;
     }
 
     public override void Initialize()
