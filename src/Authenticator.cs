@@ -169,7 +169,6 @@ public class Authenticator : ReactorController
 		Debug.LogWarning("PlayGamesPlatform Login start");
 		var code = GooglePlayGames.PlayGamesPlatform.Instance.GetServerAuthCode();
 		var DisplayName = GooglePlayGames.PlayGamesPlatform.Instance.GetUserDisplayName();
-		var Email = GooglePlayGames.PlayGamesPlatform.Instance.GetUserEmail();
 
 		new GameSparks.Api.Requests.GooglePlayConnectRequest()
 			.SetCode(code)

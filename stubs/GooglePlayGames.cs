@@ -48,8 +48,6 @@ namespace GooglePlayGames
 
         public string GetUserDisplayName() => IsAuthenticated() ? m_localUser.userName : null;
 
-        public string GetUserEmail() => IsAuthenticated() ? m_localUser.id + "@players.local" : null;
-
         public void SignOut()
         {
             m_localUser.SignIn(false);
